@@ -9,40 +9,21 @@ public class AHSave : MonoBehaviour {
 	string path;
 
 	Save sv = new Save();
+	static AHSave kept; // the one copy that lives through scene loads
+
 	void Start () {
+		// A later copy, from a menu reload, removes itself, so the file is read once per start.
+		if (kept) {
+			Destroy (gameObject);
+			return;
+		}
+		kept = this;
+		DontDestroyOnLoad (gameObject);
 		path = Path.Combine(Application.persistentDataPath, "Save.json");
 		// The first run seeds the file from PlayerPrefs; later runs overwrite PlayerPrefs from the
 		// file.
 		if (!File.Exists (path)) {//output data
-			sv.myCash = PlayerPrefs.GetInt ("myCash");
-			sv.Car1 = PlayerPrefs.GetInt ("Car1");
-			sv.Car2 = PlayerPrefs.GetInt ("Car2");
-			sv.Car3 = PlayerPrefs.GetInt ("Car3");
-			sv.Car4 = PlayerPrefs.GetInt ("Car4");
-			sv.Car5 = PlayerPrefs.GetInt ("Car5");
-			sv.Car6 = PlayerPrefs.GetInt ("Car6");
-			sv.Car7 = PlayerPrefs.GetInt ("Car7");
-			sv.Car8 = PlayerPrefs.GetInt ("Car8");
-			sv.Car9 = PlayerPrefs.GetInt ("Car9");
-			sv.Car10 = PlayerPrefs.GetInt ("Car10");
-			sv.Car11 = PlayerPrefs.GetInt ("Car11");
-			sv.Car12 = PlayerPrefs.GetInt ("Car12");
-			sv.Car13 = PlayerPrefs.GetInt ("Car13");
-			sv.Car14 = PlayerPrefs.GetInt ("Car14");
-			sv.Car15 = PlayerPrefs.GetInt ("Car15");
-			sv.Car16 = PlayerPrefs.GetInt ("Car16");
-
-			sv.ProCar1 = PlayerPrefs.GetInt ("ProCar1");
-			sv.ProCar2 = PlayerPrefs.GetInt ("ProCar2");
-			sv.ProCar3 = PlayerPrefs.GetInt ("ProCar3");
-			sv.ProCar4 = PlayerPrefs.GetInt ("ProCar4");
-
-			sv.Scene1 = PlayerPrefs.GetInt ("Scene1");
-			sv.Scene2 = PlayerPrefs.GetInt ("Scene2");
-			sv.Scene3 = PlayerPrefs.GetInt ("Scene3");
-			sv.Scene4 = PlayerPrefs.GetInt ("Scene4");
-
-			File.WriteAllText (path, JsonUtility.ToJson (sv));
+			Write ();
 		} else {
 			//load data
 			sv = JsonUtility.FromJson<Save>(File.ReadAllText (path));
@@ -77,17 +58,48 @@ public class AHSave : MonoBehaviour {
 
 
 	/// <summary>
-	/// sv is filled only in Start, so these saves write the values read at startup, not later
-	/// PlayerPrefs changes.
+	/// Copies the current PlayerPrefs into sv and writes the file.
 	/// </summary>
+	void Write () {
+		sv.myCash = PlayerPrefs.GetInt ("myCash");
+		sv.Car1 = PlayerPrefs.GetInt ("Car1");
+		sv.Car2 = PlayerPrefs.GetInt ("Car2");
+		sv.Car3 = PlayerPrefs.GetInt ("Car3");
+		sv.Car4 = PlayerPrefs.GetInt ("Car4");
+		sv.Car5 = PlayerPrefs.GetInt ("Car5");
+		sv.Car6 = PlayerPrefs.GetInt ("Car6");
+		sv.Car7 = PlayerPrefs.GetInt ("Car7");
+		sv.Car8 = PlayerPrefs.GetInt ("Car8");
+		sv.Car9 = PlayerPrefs.GetInt ("Car9");
+		sv.Car10 = PlayerPrefs.GetInt ("Car10");
+		sv.Car11 = PlayerPrefs.GetInt ("Car11");
+		sv.Car12 = PlayerPrefs.GetInt ("Car12");
+		sv.Car13 = PlayerPrefs.GetInt ("Car13");
+		sv.Car14 = PlayerPrefs.GetInt ("Car14");
+		sv.Car15 = PlayerPrefs.GetInt ("Car15");
+		sv.Car16 = PlayerPrefs.GetInt ("Car16");
+
+		sv.ProCar1 = PlayerPrefs.GetInt ("ProCar1");
+		sv.ProCar2 = PlayerPrefs.GetInt ("ProCar2");
+		sv.ProCar3 = PlayerPrefs.GetInt ("ProCar3");
+		sv.ProCar4 = PlayerPrefs.GetInt ("ProCar4");
+
+		sv.Scene1 = PlayerPrefs.GetInt ("Scene1");
+		sv.Scene2 = PlayerPrefs.GetInt ("Scene2");
+		sv.Scene3 = PlayerPrefs.GetInt ("Scene3");
+		sv.Scene4 = PlayerPrefs.GetInt ("Scene4");
+
+		File.WriteAllText (path, JsonUtility.ToJson (sv));
+	}
+
 	void OnApplicationPause(bool pause) { // сохранить игру при паузе
 		if (pause) {
-			File.WriteAllText (path, JsonUtility.ToJson (sv));
+			Write ();
 		}
 	}
 
 	void OnApplicationQuit() { // сохранить при выходе
-		File.WriteAllText (path, JsonUtility.ToJson (sv));
+		Write ();
 	}
 }
 
