@@ -25,8 +25,7 @@ public class Game {
 		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
 		string name = string.Join(" ", words.Skip(1));
-		float number = 0;
-		float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+		float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out float number);
 		int frames = 1;
 		switch (words[0]) {
 			case "click": Click(name); break;

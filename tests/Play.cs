@@ -10,7 +10,13 @@ using Xunit;
 
 /// <summary>Starts the game through the start, on a fresh data folder, and reads its screen.</summary>
 static class Play {
-	public static string NewFolder() { return Directory.CreateTempSubdirectory("game").FullName; }
+	static readonly string root = Path.Combine(Path.GetTempPath(), "game-tests");
+
+	static Play() {
+		if (Directory.Exists(root)) Directory.Delete(root, true);
+	}
+
+	public static string NewFolder() { return Directory.CreateDirectory(Path.Combine(root, Guid.NewGuid().ToString("N"))).FullName; }
 
 	/// <summary>A new start of the program: its static store controller is gone, as in a new process.</summary>
 	public static Game Start(string folder = null, bool storeThere = true) {
