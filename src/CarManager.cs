@@ -67,7 +67,6 @@ public class CarManager : MonoBehaviour {
 
 		OpenMainPanel (); // открывает главное меню
 
-		bool consent;
 		if (PlayerPrefs.GetInt("appodeal") == 1)
 		{
 			consent = true;
@@ -381,8 +380,8 @@ public class CarManager : MonoBehaviour {
 			tScore.text = Mathf.Round (score).ToString ();
 			lastscore = Mathf.Round (car.transform.position.x);
 
-			tXcount.GetComponent<RectTransform>().localScale = new Vector3(0.9f+Mathf.PingPong(0.1f, Time.deltaTime * xcount)
-				,0.9f+Mathf.PingPong(0.1f, Time.deltaTime * xcount)
+			tXcount.GetComponent<RectTransform>().localScale = new Vector3(0.9f+Mathf.PingPong(Time.time * xcount, 0.1f)
+				,0.9f+Mathf.PingPong(Time.time * xcount, 0.1f)
 				,1);
 		}
 
@@ -495,8 +494,8 @@ public class CarManager : MonoBehaviour {
 		//drift powerful
 		if (drifting == 2) {
 			if (Time.time - lastdrifttime < 4) {
-				tDrift.GetComponent<RectTransform>().localScale = new Vector3(0.7f+Mathf.PingPong(0.2f, 2 * Time.deltaTime)
-					,0.7f+Mathf.PingPong(0.2f, 2 * Time.deltaTime)
+				tDrift.GetComponent<RectTransform>().localScale = new Vector3(0.7f+Mathf.PingPong(Time.time * 2, 0.2f)
+					,0.7f+Mathf.PingPong(Time.time * 2, 0.2f)
 					,1);
 
 				tDrift.color = new Color(0,1,0,tDrift.color.a); // Cool
