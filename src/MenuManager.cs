@@ -56,21 +56,21 @@ public class MenuManager : MonoBehaviour {
     {
         Application.targetFrameRate = 60;
         QualitySettings.vSyncCount = 0;
-        bool isTest;
+        bool consent;
         if (PlayerPrefs.GetInt("appodeal") == 1)
         {
-            isTest = true;
+            consent = true;
         } else
         {
-            isTest = false;
+            consent = false;
         }
         string appKey = "YOUR_APPODEAL_APP_KEY";
         AppodealAds.Unity.Api.Appodeal.setTesting(false);
         if (PlayerPrefs.GetInt("noads") == 0)
         {
-            AppodealAds.Unity.Api.Appodeal.initialize(appKey, AppodealAds.Unity.Api.Appodeal.INTERSTITIAL, isTest);
+            AppodealAds.Unity.Api.Appodeal.initialize(appKey, AppodealAds.Unity.Api.Appodeal.INTERSTITIAL, consent);
         }
-        AppodealAds.Unity.Api.Appodeal.initialize(appKey, AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO, isTest);
+        AppodealAds.Unity.Api.Appodeal.initialize(appKey, AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO, consent);
         LoadGame();
         loading.SetActive(false);
         AudioListener.pause = false;
