@@ -10,7 +10,7 @@ public class botcar : MonoBehaviour
     public float fspeed;
     GameObject roadcreator;
     GameObject CarManager;
-    public bool crach;
+    public bool crash;
 
     // Start is called before the first frame update
     void Start()
@@ -53,7 +53,7 @@ public class botcar : MonoBehaviour
 
     void Movecar()
     {
-        if (!crach)
+        if (!crash)
         {
             // Centre ray plus two rays 1.2 units to either side on world z cover the car's width;
             // each reaches 10 units.
@@ -95,7 +95,7 @@ public class botcar : MonoBehaviour
     void OnCollisionEnter(Collision collision)
     {
         // проверка столкновения - если столкновение достаточно сильное, отнимаем у игрока жизнь
-        if (!crach && !CarManager.GetComponent<CarManager>().crash)
+        if (!crash && !CarManager.GetComponent<CarManager>().crash)
         {
             if ((collision.relativeVelocity.magnitude > 15)) 
             {
@@ -105,7 +105,7 @@ public class botcar : MonoBehaviour
             }      
         }
         // Any contact, however soft, marks the bot as crashed for good.
-        crach = true;
+        crash = true;
     }
 
 }

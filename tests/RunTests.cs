@@ -253,12 +253,12 @@ public class RunTests {
 	/// <summary>Drives into the nearest unhit bot ahead, from 6 m behind it, and stops after the contact.</summary>
 	static void Ram(Game game, int kmh) {
 		botcar bot = Engine.objects.Select(o => o.GetComponent<botcar>())
-			.Where(b => b != null && !b.crach && Math.Abs(b.transform.position.z) < 2 && b.transform.position.x > Car().transform.position.x)
+			.Where(b => b != null && !b.crash && Math.Abs(b.transform.position.z) < 2 && b.transform.position.x > Car().transform.position.x)
 			.OrderBy(b => b.transform.position.x).First();
 		Car().transform.position = new Vector3(bot.transform.position.x - 6, 1, 0);
 		game.Do("drive " + kmh);
-		for (int i = 0; i < 50 && !bot.crach; i++) game.Do("wait 0.02");
-		Assert.True(bot.crach);
+		for (int i = 0; i < 50 && !bot.crash; i++) game.Do("wait 0.02");
+		Assert.True(bot.crash);
 		game.Do("drive 0");
 	}
 
