@@ -43,7 +43,7 @@ public class roadcreator : MonoBehaviour {
         //INTANTIATE NEW BOTCAR FOR TRAFFIC
 		if (transform.position.x - botXpos >= 60) {//каждые 60м появляется конвой из машин
             float carspeed = 0f;
-			// Three lanes at z -5.25, -1.75 and 1.75.
+			// Four lanes at z -5.25, -1.75, 1.75 and 5.25.
 			for (float i = -5.25f; i <= 5.25f; i += 3.5f) {//конвой из 3х машин
 				botcar = Instantiate (botcars[Random.Range(0,botcars.Length)], new Vector3 (transform.position.x
 				- Random.Range(-3,60), 1, i), // позиция конвоя впереди, по бокам 3 машины
